@@ -2000,7 +2000,7 @@ namespace CaptureGroupManager
 				index=atNewFirst?0:dp0.NumberPoints-1;
 				delta=atNewFirst?1:-1;
 				PointF nPt;
-				bool atTail=(which==snapPairs.head2tail || which==snapPairs.tail2tail);
+				bool atTail=(which==snapPairs.tail2head || which==snapPairs.tail2tail);
 				atNextFirst=!atTail;
 				for(int j=0;j<dp0.NumberPoints;j++)
 				{
