@@ -1063,8 +1063,8 @@ namespace CaptureGroupManager
 			return false;
 
 		return captureGroups[groupIndex].AddTackingSpots(itemIndex, (float)this.cutCaptureSettings.IRSpotRadius, this.cutCaptureSettings.IRSpotOuterRadius,
-			this.cutCaptureSettings.NumberTackingSpots, this.cutCaptureSettings.DashedCutLength, this.cutCaptureSettings.DashedSkipLength, captureGroups[ActiveCaptureGroupIndex].lineColorLaserSpot, 
-			captureGroups[ActiveCaptureGroupIndex].fillColorLaserSpot, this.cutCaptureSettings.IRPower, this.cutCaptureSettings.IRDuration, 
+			this.cutCaptureSettings.NumberTackingSpots, this.cutCaptureSettings.DashedCutLength, this.cutCaptureSettings.DashedSkipLength, captureGroups[groupIndex].lineColorLaserSpot, 
+			captureGroups[groupIndex].fillColorLaserSpot, this.cutCaptureSettings.IRPower, this.cutCaptureSettings.IRDuration, 
 			this.cutCaptureSettings.FirmwareUVPowerScale);
     }
 
