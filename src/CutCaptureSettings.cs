@@ -153,10 +153,9 @@ namespace CaptureGroupManager
         {
             
             get { return (float)spotRadius[(int)Setting]*2; }
-            // Setting the diameter also overwrites _IRSpotRadius directly, bypassing IRSpotRadius,
-            // so IRSpotOuterRadius is not recomputed here; a diameter of 50 gives radius 25 in the
-            // active slot.
-            set { spotRadius[(int)Setting] = (float)value/2;  _IRSpotRadius = spotRadius[(int)Setting];}
+            // Setting the diameter also sets IRSpotRadius, which keeps IRSpotOuterRadius in step;
+            // a diameter of 50 gives radius 25 in the active slot.
+            set { spotRadius[(int)Setting] = (float)value/2;  IRSpotRadius = spotRadius[(int)Setting];}
         }
 
         [DisplayName("IR SpotPower")]

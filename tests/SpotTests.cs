@@ -29,4 +29,22 @@ public class SpotTests
 			}
 		}
 	}
+
+	[Fact]
+	public void SettingTheSpotDiameterKeepsTheSpotSpacing()
+	{
+		using (Session s = new Session())
+		{
+			int item = s.Square(100, 100, 1000);
+			s.Manager.cutCaptureSettings.a_ActiveSpotDiameter = 190;
+			Assert.True(s.Manager.FillLaserSpotsInItem(item, 1));
+
+			ArrayList spots = s.Spots(0, item);
+			DrawingPrimitive first = (DrawingPrimitive)spots[0];
+			DrawingPrimitive second = (DrawingPrimitive)spots[1];
+			Assert.Equal(95f, first.Radius);
+			Assert.Equal(209f, second.CenterPoint.X - first.CenterPoint.X, 3);
+			Assert.Equal(first.CenterPoint.Y, second.CenterPoint.Y);
+		}
+	}
 }
