@@ -1116,6 +1116,8 @@ namespace CaptureGroupManager
 
 	public void FillLaserSpotsInAllItems(float radius)
 	{
+		for(int i = 0;i < captureGroups[this.ActiveCaptureGroupIndex].NumberItems;i++)
+			FillLaserSpotsInItem(i, 1);
    	}
 
 	//********************************************************

@@ -47,4 +47,23 @@ public class SpotTests
 			Assert.Equal(first.CenterPoint.Y, second.CenterPoint.Y);
 		}
 	}
+
+	[Fact]
+	public void FillingAllItemsFillsEveryItemOfTheActiveGroup()
+	{
+		using (Session s = new Session())
+		{
+			s.Manager.SetActiveCaptureGroup(1);
+			int other = s.Square(100, 100, 400);
+			s.Manager.SetActiveCaptureGroup(0);
+			int first = s.Square(100, 100, 400);
+			int second = s.Square(600, 100, 400);
+
+			s.Manager.FillLaserSpotsInAllItems(s.Manager.cutCaptureSettings.IRSpotRadius);
+
+			Assert.NotEmpty(s.Spots(0, first));
+			Assert.Equal(s.Spots(0, first).Count, s.Spots(0, second).Count);
+			Assert.Empty(s.Spots(1, other));
+		}
+	}
 }
