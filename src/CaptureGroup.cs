@@ -726,6 +726,7 @@ namespace CaptureGroupManager
 				{
 					if (accdist>=cutLengthMicrons)
 					{
+						accspotdist+=dist;
 						InsertPoints(itemIndex,cutLengthMicrons,skipLengthMicrons,ref accdist,ref accspotdist,spacedist,radius,outerradius,ptn,ptb,laserOn,out laserOn,lineColor, fillColor, irpower, irduration,ref spotsAdded,ntspots);
 						accspotdist=accdist;
 					}
