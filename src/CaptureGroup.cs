@@ -1810,7 +1810,7 @@ namespace CaptureGroupManager
 			di1.LCMOnlyItem=di.LCMOnlyItem;
 
 			dp=di1.Primitive;
-			for(int j=start;j <= iend;j++)
+			for(int j=start+1;j <= iend;j++)
 			{
 				pt = (PointF)points[j];
 				dp.Points.Add(new PointF(pt.X,pt.Y));
