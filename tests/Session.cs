@@ -8,6 +8,10 @@ using CommonTypesParms;
 using FileManager;
 using Xunit;
 
+// Initialize opens the shipped settings XML with read and write access, which Mono refuses to a
+// second manager at the same moment; the program runs one manager, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 // A captureGroupManager set up as the instrument's program does it: a fileManager over a
 // temporary folder and the shipped settings, then Initialize.
 sealed class Session : IDisposable
