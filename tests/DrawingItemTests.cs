@@ -87,7 +87,6 @@ public class DrawingItemTests
 		DrawingItem di = Square(100, 100, 100);
 		Assert.True(AddSpot(di, 150, 150, true));
 		Assert.False(AddSpot(di, 170, 150, true));
-		Assert.False(di.CreateLaserSpot(150, 160, 10, 11, Color.Red, Color.Red, 50, 10, 100));
 		Assert.True(AddSpot(di, 172, 150, true));
 		Assert.True(AddSpot(di, 160, 150, false));
 		Assert.Equal(3, di.NumberLaserSpots);

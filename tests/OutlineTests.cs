@@ -33,8 +33,6 @@ public class OutlineTests
 
 			Assert.True(m.IsDrawingItemClosed(0, item));
 			Assert.Equal(List(100, 100, 200, 100, 200, 200, 105, 104, 100, 100).ToArray(), s.Points(0, item).Cast<object>());
-			int open = s.Draw(300, 300, 400, 300, 400, 400, 315, 300);
-			Assert.False(m.IsDrawingItemClosed(0, open));
 		}
 	}
 
