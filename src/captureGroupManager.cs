@@ -488,6 +488,7 @@ namespace CaptureGroupManager
 
 		FileStream fs = new FileStream(itemsfilename, FileMode.Open);
 		BinaryFormatter formatter = new BinaryFormatter();
+		formatter.Binder = new DrawingItemsBinder();
 		try
 		{
 			// deserialize the color and num ber of items
