@@ -467,7 +467,11 @@ namespace CaptureGroupManager
 				}
 			}
     	}
-		catch {}
+		catch(Exception e)
+		{
+			string str = "Error opening markup file [{0}].\nError description: {1}";
+			MessageBox.Show(String.Format(str, filename, e.Message));
+		}
 
 
     	finally
