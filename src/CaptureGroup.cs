@@ -1711,7 +1711,7 @@ namespace CaptureGroupManager
 				while (dpI.NumberPoints>0 && dp.X == 0.0 && dp.Y == 0.0)
 				{
 					dpI.Points.RemoveAt(0);
-					dp=( (PointF) dpI.Points[0]);
+					dp=dpI.Points.Count>0?(PointF)dpI.Points[0]:dp;
 					dpI.NumberPoints--;
 				}
 				// Look for segments
@@ -2071,8 +2071,8 @@ namespace CaptureGroupManager
 						dpT=((DrawingItem)items[i]).Primitive;
 						if(dpT.Type==drawingPrimitiveTypes.lasercutmanager)
 							continue;
-						//                  skip closed figures
-						if( dpT.Points[0].Equals(dpT.Points[dpT.NumberPoints-1]))
+						//                  skip empty and closed figures
+						if(dpT.NumberPoints==0 || dpT.Points[0].Equals(dpT.Points[dpT.NumberPoints-1]))
 							continue;
 						if (this.FindSnappingPoints((PointF)dpT.Points[0],(PointF)dpT.Points[dpT.NumberPoints-1],rgnP,micronsnapSize,out dist,out atHead))
 						{

@@ -110,6 +110,15 @@ public class OutlineTests
 			Assert.Equal(0f, m.GetDrawingItem(0, item).CutArea);
 			Assert.Equal(new PointF(100, 100), m.GetDrawingItem(0, item).Primitive.StartBoundary);
 			Assert.Equal(new PointF(350, 350), m.GetDrawingItem(0, 1).Primitive.EndBoundary);
+
+			// Erasing every point of an item leaves it empty, and a line drawn after it can still snap.
+			erased.Clear();
+			for (ep.item = 1, ep.id = 0; ep.id < 9; ep.id++)
+				erased.Add(ep);
+			Assert.True(m.EraseCuttingPoints(erased));
+			Assert.Empty(s.Points(0, 1));
+			int line = s.Draw(500, 500, 600, 500);
+			Assert.False(m.SnapNearestDrawingItem(ref line, 1));
 		}
 	}
 
