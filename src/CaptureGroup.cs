@@ -171,7 +171,7 @@ namespace CaptureGroupManager
 					// file. Any IO failure is swallowed, so logging never interrupts status
 					// updates.
 					System.Threading.Thread.Sleep(50);
-					FileStream fsRead = File.Open(fileName, FileMode.Append );
+					using (FileStream fsRead = File.Open(fileName, FileMode.Append ))
 					// The log is started over once it passes about 500 KB.
 					if (fsRead.Length > 500000)
 					{
