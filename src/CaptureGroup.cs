@@ -1987,7 +1987,7 @@ namespace CaptureGroupManager
 			DrawingPrimitive dp0=((DrawingItem)items[drawingItemIndex]).Primitive;
 			// Return if the item is empty or closed
 			if(dp0.NumberPoints==0 || dp0.Points[0].Equals(dp0.Points[dp0.NumberPoints-1]))
-				return true;
+				return false;
 
 			int tdiIndex;
 			snapPairs which;
