@@ -43,14 +43,14 @@ namespace CaptureGroupManager
         public IRLaserSettings Setting = IRLaserSettings.laserSet1;
         /// <summary>
         /// Derived value; only the IRSpotRadius and IRSpotSpacing setters keep it in step, and the
-        /// default 35 is not recomputed from the defaults above.
+        /// default 27.5 is the default radius 25 at the default 110 percent.
         /// </summary>
-        public float IRSpotOuterRadius = (float)35; //ir spot outer radius
+        public float IRSpotOuterRadius = (float)27.5; //ir spot outer radius
         /// <summary>
-        /// Derived from TackingSpotSize and its percentage; the starting 35 is not computed from
-        /// them.
+        /// Derived from TackingSpotSize and its percentage; the starting 27.5 is the default spot25
+        /// at the default 110 percent.
         /// </summary>
-        public float TackingSpotOuterRadius = (float)35; // tacking spot outer radius
+        public float TackingSpotOuterRadius = (float)27.5; // tacking spot outer radius
         public enum eUVLaserType
         {
             Std,
