@@ -111,7 +111,7 @@ public class OutlineTests
 			Assert.Equal(new PointF(100, 100), m.GetDrawingItem(0, item).Primitive.StartBoundary);
 			Assert.Equal(new PointF(350, 350), m.GetDrawingItem(0, 1).Primitive.EndBoundary);
 
-			// Erasing every point of an item leaves it empty, and a line drawn after it can still snap.
+			// Erasing every point of an item leaves it empty, and snapping a line drawn after it does not throw.
 			erased.Clear();
 			for (ep.item = 1, ep.id = 0; ep.id < 9; ep.id++)
 				erased.Add(ep);
